@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Globalization;
+
+namespace ZalriDor.MorphVOX.PluginInterface
+{
+    /// <summary>
+    /// Derives from MarshalByRefObject, so an instance created in another application domain is
+    /// used through a proxy, and its loading work runs in that domain.
+    /// </summary>
+    public class PlugInterfaceArray : MarshalByRefObject
+    {
+        /// <summary>
+        /// Used for the constructor lookup: only public instance constructors are considered.
+        /// </summary>
+        private const BindingFlags scheckFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.CreateInstance;
+        private const string STRONG_NAME = "ACQAAASAAACUAAAABgIAAAAkAABSU0ExAAQAAAEAAQCHDkS9jasFrorweTqkwoIsZd/Pi6HXwBM2Ok62mre2eIOfK44nvGBVd6s2cs/MacmDl2qofEFbYeYil4LQb+WNtBYQNiRHJAooU3OXDckQKCdRA8TQaMkAbausSb2HieZWXNJtWJpIu6m1EJSVF6ZE40HFXgI2dL43FytfXX8Jpw==";
+        private CultureInfo mCultureInfo;
+
+        public PlugInterfaceArray(CultureInfo cultureInfo)
+        {
+            mCultureInfo = cultureInfo;
+        }
+
+        // Instance classes from loaded files
+        public IPlugInterface CreateInstance(string filename, string typeName, object[] constructorArgs) 
+        {
+            // constructorArgs must match a public constructor or this throws. mCultureInfo governs
+            // argument conversion.
+            object tempPluginObj = Activator.CreateInstanceFrom(filename, typeName, false, scheckFlags, null, constructorArgs, mCultureInfo, null).Unwrap();
+            if (tempPluginObj != null)
+            {
+                // The caller gets this wrapper, not the plugin object, and reaches the plugin by
+                // name through it.
+                tempPluginObj = new PlugInterface() { Reference = tempPluginObj };
+            }
+
+            return (IPlugInterface)tempPluginObj;
+        }
+
+        // Check to see that the plugin dll is the one we expect 
+        // Returns a list of classes supporting the IPlugIterface interface.
+        public List<string> CheckPluginDll(string filename)
+        {
+            List<string> result = new List<string>();
+            try
+            {
+                Assembly tempAssembly = Assembly.LoadFrom(filename);
+                // First confirm the strong name
+                if (Convert.ToBase64String(tempAssembly.GetName().GetPublicKey()) == STRONG_NAME)
+                {
+                    Type filterInterface = typeof(IPlugInterface);
+                    Type[] types = tempAssembly.GetTypes();
+                    foreach (Type t in types)
+                    {
+                        // Only MarshalByRef types are listed. Others are skipped even if they
+                        // implement IPlugInterface.
+                        if (t.IsMarshalByRef == true)
+                        {
+                            // The match is by the interface's full name.
+                            Type ifType = t.GetInterface(filterInterface.FullName);
+                            if (ifType != null) result.Add(t.FullName);
+                        }
+                    }   
+                }
+            }
+            catch  {  }
+
+            // Empty when the public key differs or when any step throws.
+            return result;
+        }
+    }
+}
