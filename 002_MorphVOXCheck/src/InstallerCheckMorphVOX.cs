@@ -10,6 +10,13 @@ using System.IO;
 
 namespace MorphVOXCheck
 {
+    // How the memory held by an UnmanagedPointer was allocated, and so how it is freed.
+    internal enum AllocMethod
+    {
+        HGlobal,
+        CoTaskMem
+    }
+
     // This class is used to "safely" handle ASCII or Unicode char routines
     // by allocating and freeing memory ourselves.
     internal sealed class UnmanagedPointer : IDisposable
