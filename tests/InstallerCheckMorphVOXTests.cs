@@ -8,9 +8,11 @@ using Microsoft.Win32;
 using MorphVOXCheck;
 using Xunit;
 
+// Forms are made on several test threads, and Mono's font layout is not safe to use from two at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
-    // One class: every test here shares AddOns.xml, and xunit runs classes in parallel.
     public class InstallerCheckMorphVOXTests : IDisposable
     {
         private static readonly string AddOnsPath = Path.Combine(
