@@ -40,13 +40,13 @@ namespace Tests
         }
 
         // The setup engine's part: a new context holding the custom action's parameters.
-        private static InstallerCheckMorphVOX Installer(string product, string version, string addon, string pcode)
+        private static InstallerCheckMorphVOX Installer(string product, string version, string addon, string pcode, string productID)
         {
             InstallerCheckMorphVOX installer = new InstallerCheckMorphVOX();
             installer.Context = new InstallContext();
             installer.Context.Parameters["addon"] = addon;
             installer.Context.Parameters["product"] = product;
-            installer.Context.Parameters["productID"] = pcode;
+            installer.Context.Parameters["productID"] = productID;
             installer.Context.Parameters["version"] = version;
             installer.Context.Parameters["pcode"] = pcode;
             installer.Context.Parameters["assembly"] = addon + ".dll";
@@ -67,20 +67,20 @@ namespace Tests
         [Fact]
         public void Install_HostAtRequiredVersion_RegistersTheAddOn()
         {
-            Installer("morphvox PRO", "4.5.1", "Robot", "ROBOT").Install(new Hashtable());
+            Installer("morphvox PRO", "4.5.1", "Robot", "ROBOT", "101").Install(new Hashtable());
 
             XmlDocument doc = new XmlDocument();
             doc.Load(AddOnsPath);
-            Assert.Equal("<AddOns><AddOn><Name>Robot</Name><ProductID>ROBOT</ProductID><PCode>ROBOT</PCode><Assembly>Robot.dll</Assembly></AddOn></AddOns>",
+            Assert.Equal("<AddOns><AddOn><Name>Robot</Name><ProductID>101</ProductID><PCode>ROBOT</PCode><Assembly>Robot.dll</Assembly></AddOn></AddOns>",
                 doc.DocumentElement.OuterXml);
         }
 
         [Fact]
         public void Install_SamePCodeAddsNothing_AnotherAddOnIsAppended()
         {
-            Installer("MorphVOX Pro", "4.4.9", "Robot", "ROBOT").Install(new Hashtable());
-            Installer("MorphVOX Pro", "4.4.9", "Robot", "ROBOT").Install(new Hashtable());
-            Installer("MorphVOX Pro", "3.9.0", "Dog", "DOG").Install(new Hashtable());
+            Installer("MorphVOX Pro", "4.4.9", "Robot", "ROBOT", "101").Install(new Hashtable());
+            Installer("MorphVOX Pro", "4.4.9", "Robot", "ROBOT", "101").Install(new Hashtable());
+            Installer("MorphVOX Pro", "3.9.0", "Dog", "DOG", "102").Install(new Hashtable());
 
             Assert.Equal(new[] { "ROBOT", "DOG" }, InstalledPCodes());
         }
@@ -105,7 +105,7 @@ namespace Tests
             closer.Start();
 
             InstallException error = Assert.Throws<InstallException>(
-                () => Installer("MorphVOX Pro", "4.6.0", "Robot", "ROBOT").Install(new Hashtable()));
+                () => Installer("MorphVOX Pro", "4.6.0", "Robot", "ROBOT", "101").Install(new Hashtable()));
             closer.Stop();
 
             Assert.True(shownOnTop);
@@ -116,7 +116,7 @@ namespace Tests
         [Fact]
         public void Install_EmptyProduct_SkipsTheCheck()
         {
-            Installer("", "9.9.9", "Robot", "ROBOT").Install(new Hashtable());
+            Installer("", "9.9.9", "Robot", "ROBOT", "101").Install(new Hashtable());
 
             Assert.False(File.Exists(AddOnsPath));
         }
@@ -124,13 +124,13 @@ namespace Tests
         [Fact]
         public void Uninstall_RemovesTheEntry_DeletesTheFileAtTheLast()
         {
-            Installer("MorphVOX Pro", "4.5.1", "Robot", "ROBOT").Install(new Hashtable());
-            Installer("MorphVOX Pro", "4.5.1", "Dog", "DOG").Install(new Hashtable());
+            Installer("MorphVOX Pro", "4.5.1", "Robot", "ROBOT", "101").Install(new Hashtable());
+            Installer("MorphVOX Pro", "4.5.1", "Dog", "DOG", "102").Install(new Hashtable());
 
-            Installer("MorphVOX Pro", "4.5.1", "Robot", "ROBOT").Uninstall(new Hashtable());
+            Installer("", "", "", "", "ROBOT").Uninstall(new Hashtable());
             Assert.Equal(new[] { "DOG" }, InstalledPCodes());
 
-            Installer("MorphVOX Pro", "4.5.1", "Dog", "DOG").Uninstall(new Hashtable());
+            Installer("", "", "", "", "DOG").Uninstall(new Hashtable());
             Assert.False(File.Exists(AddOnsPath));
         }
     }
