@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Globalization;
+using System.Runtime.InteropServices;
 
 namespace ZalriDor.MorphVOX.PluginInterface
 {
@@ -17,6 +18,10 @@ namespace ZalriDor.MorphVOX.PluginInterface
         private const BindingFlags scheckFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.CreateInstance;
         private const string STRONG_NAME = "ACQAAASAAACUAAAABgIAAAAkAABSU0ExAAQAAAEAAQCHDkS9jasFrorweTqkwoIsZd/Pi6HXwBM2Ok62mre2eIOfK44nvGBVd6s2cs/MacmDl2qofEFbYeYil4LQb+WNtBYQNiRHJAooU3OXDckQKCdRA8TQaMkAbausSb2HieZWXNJtWJpIu6m1EJSVF6ZE40HFXgI2dL43FytfXX8Jpw==";
         private CultureInfo mCultureInfo;
+
+        [DllImport("mscoree.dll", CharSet = CharSet.Unicode)]
+        [return: MarshalAs(UnmanagedType.U1)]
+        private static extern bool StrongNameSignatureVerificationEx(string wszFilePath, [MarshalAs(UnmanagedType.U1)] bool fForceVerification, [MarshalAs(UnmanagedType.U1)] out bool pfWasVerified);
 
         public PlugInterfaceArray(CultureInfo cultureInfo)
         {
@@ -47,8 +52,8 @@ namespace ZalriDor.MorphVOX.PluginInterface
             try
             {
                 Assembly tempAssembly = Assembly.LoadFrom(filename);
-                // First confirm the strong name
-                if (Convert.ToBase64String(tempAssembly.GetName().GetPublicKey()) == STRONG_NAME)
+                // First confirm the strong name: the public key, and the file's signature made with it
+                if (Convert.ToBase64String(tempAssembly.GetName().GetPublicKey()) == STRONG_NAME && IsSignatureValid(filename))
                 {
                     Type filterInterface = typeof(IPlugInterface);
                     Type[] types = tempAssembly.GetTypes();
@@ -67,8 +72,22 @@ namespace ZalriDor.MorphVOX.PluginInterface
             }
             catch  {  }
 
-            // Empty when the public key differs or when any step throws.
+            // Empty when the public key differs, the signature does not verify, or any step throws.
             return result;
+        }
+
+        // The runtime's strong-name check of the file's signature against STRONG_NAME: Mono's where
+        // the host runs under Mono, else the .NET Framework's, forced past any skip-verification entry.
+        private static bool IsSignatureValid(string filename)
+        {
+            Type monoStrongName = Type.GetType("Mono.Security.StrongName, Mono.Security, Version=4.0.0.0, Culture=neutral, PublicKeyToken=0738eb9f132ed756");
+            if (monoStrongName != null)
+            {
+                object strongName = Activator.CreateInstance(monoStrongName, Convert.FromBase64String(STRONG_NAME));
+                return (bool)monoStrongName.InvokeMember("Verify", BindingFlags.InvokeMethod, null, strongName, new object[] { filename });
+            }
+            bool wasVerified;
+            return StrongNameSignatureVerificationEx(filename, true, out wasVerified);
         }
     }
 }

@@ -170,7 +170,9 @@ namespace MorphVOXCheck
 								    }
 							    }
 						    }
+						    subKey.Close();
 					    } // end for each
+					    localKey.Close();
                     } catch
                     {
                     }
