@@ -15,10 +15,10 @@ namespace MorphVOXCheck
         private Label labelMessage;
         private Button buttonOK;
 
-        public FormMorphVOXUpdate(string installappname, string version)
+        public FormMorphVOXUpdate(string addonName, string version)
         {
             InitializeComponent();
-            labelMessage.Text = installappname + " requires MorphVOX Pro version " + version +
+            labelMessage.Text = addonName + " requires MorphVOX Pro version " + version +
                 " or newer. Please upgrade MorphVOX Pro and run this setup again.\n\nSetup will now stop.";
         }
 

@@ -122,13 +122,12 @@ namespace MorphVOXCheck
 		{
 			base.Install (stateSaver);
             bool foundVM = false;
-            string installappname = Context.Parameters["addon"];
+            string addonName = Context.Parameters["addon"];
             string productname = Context.Parameters["product"];
             string productID = Context.Parameters["productID"];
             string version = Context.Parameters["version"];
             string pcode = Context.Parameters["pcode"];
             string assembly = Context.Parameters["assembly"];
-            string addonsToInstall = Context.Parameters["installappname"];
 
                 // With no product name or no required version, the check is skipped entirely and
                 // the install goes ahead.
@@ -165,7 +164,7 @@ namespace MorphVOXCheck
                                             // This can run once for each matching uninstall key.
                                             // The PCode check in AddUninstallLink keeps the list
                                             // free of duplicates.
-                                            AddUninstallLink(installappname, productID, pcode, assembly);
+                                            AddUninstallLink(addonName, productID, pcode, assembly);
 									    }
 								    }
 							    }
@@ -181,7 +180,7 @@ namespace MorphVOXCheck
                     // unparsable, or the registry read throws.
                     if (!foundVM)
                     {
-                        FormMorphVOXUpdate morphUpdate = new FormMorphVOXUpdate (installappname, version);
+                        FormMorphVOXUpdate morphUpdate = new FormMorphVOXUpdate (addonName, version);
                         // TopMost keeps the modal prompt above other windows.
                         morphUpdate.TopMost = true;
                         morphUpdate.ShowDialog();
@@ -206,14 +205,14 @@ namespace MorphVOXCheck
         private int CompareVersions(string source, string target) // source is our version (from setup), target is in the registry
         {
             int result = 0;
-            string[] bParts = source.Split('.');
-            int major1 = int.Parse(bParts[0]);
-            int minor1 = int.Parse(bParts[1]);
-            int release1 = int.Parse(bParts[2]);
-            string[] cParts = target.Split('.');
-            int major2 = int.Parse(cParts[0]);
-            int minor2 = int.Parse(cParts[1]);
-            int release2 = int.Parse(cParts[2]);
+            string[] sourceParts = source.Split('.');
+            int major1 = int.Parse(sourceParts[0]);
+            int minor1 = int.Parse(sourceParts[1]);
+            int release1 = int.Parse(sourceParts[2]);
+            string[] targetParts = target.Split('.');
+            int major2 = int.Parse(targetParts[0]);
+            int minor2 = int.Parse(targetParts[1]);
+            int release2 = int.Parse(targetParts[2]);
             if (major2 > major1)
             {
                 result = 1;
@@ -278,13 +277,13 @@ namespace MorphVOXCheck
                     }
                     // The list lives at basePath\ZalriDor\MorphVOX\AddOns.xml. Install and
                     // uninstall must build the same path to find each other's entries.
-                    string sbPath = Path.Combine(basePath, "ZalriDor");
-                    if (!Directory.Exists(sbPath))
+                    string zalriDorPath = Path.Combine(basePath, "ZalriDor");
+                    if (!Directory.Exists(zalriDorPath))
                     {
-                        Directory.CreateDirectory(sbPath);
+                        Directory.CreateDirectory(zalriDorPath);
                     }
 
-                    string mvPath = Path.Combine(sbPath, "MorphVOX");
+                    string mvPath = Path.Combine(zalriDorPath, "MorphVOX");
                     if (!Directory.Exists(mvPath))
                     {
                         Directory.CreateDirectory(mvPath);
@@ -305,8 +304,6 @@ namespace MorphVOXCheck
                             bool found = false;
                             foreach (XmlNode anAddOn in addonList)
                             {
-                                XmlNode nameNode = anAddOn.SelectSingleNode("Name");
-                                XmlNode productIDNode = anAddOn.SelectSingleNode("ProductID");
                                 XmlNode pcodeNode = anAddOn.SelectSingleNode("PCode");
                                 // Entries are keyed by PCode alone. An existing entry is left as
                                 // it is even if its name, product ID or assembly differ, so
@@ -364,9 +361,9 @@ namespace MorphVOXCheck
             voiceModProductIDNode.InnerText = productID;
             voiceModAddOn.AppendChild(voiceModProductIDNode);
 
-            XmlNode voiceModConfigFilePathNode = xmlDoc.CreateElement("PCode");
-            voiceModConfigFilePathNode.InnerText = pcode;
-            voiceModAddOn.AppendChild(voiceModConfigFilePathNode);
+            XmlNode voiceModPCodeNode = xmlDoc.CreateElement("PCode");
+            voiceModPCodeNode.InnerText = pcode;
+            voiceModAddOn.AppendChild(voiceModPCodeNode);
 
             // The Assembly element is written only when a path was given, so readers must treat it
             // as optional.
@@ -420,13 +417,13 @@ namespace MorphVOXCheck
                     {
                         Directory.CreateDirectory(basePath);
                     }
-                    string sbPath = Path.Combine(basePath, "ZalriDor");
-                    if (!Directory.Exists(sbPath))
+                    string zalriDorPath = Path.Combine(basePath, "ZalriDor");
+                    if (!Directory.Exists(zalriDorPath))
                     {
-                        Directory.CreateDirectory(sbPath);
+                        Directory.CreateDirectory(zalriDorPath);
                     }
 
-                    string mvPath = Path.Combine(sbPath, "MorphVOX");
+                    string mvPath = Path.Combine(zalriDorPath, "MorphVOX");
                     if (!Directory.Exists(mvPath))
                     {
                         Directory.CreateDirectory(mvPath);
@@ -445,7 +442,6 @@ namespace MorphVOXCheck
                             nodes = addonList.Count;
                             foreach (XmlNode anAddOn in addonList)
                             {
-                                XmlNode nameNode = anAddOn.SelectSingleNode("Name");
                                 XmlNode pcodeNode = anAddOn.SelectSingleNode("PCode");
                                 // Uninstall matches the stored PCode element against the productID
                                 // parameter, not against a ProductID element.
