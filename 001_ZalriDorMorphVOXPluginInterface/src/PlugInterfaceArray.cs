@@ -15,7 +15,7 @@ namespace ZalriDor.MorphVOX.PluginInterface
         /// <summary>
         /// Used for the constructor lookup: only public instance constructors are considered.
         /// </summary>
-        private const BindingFlags scheckFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.CreateInstance;
+        private const BindingFlags constructorFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.CreateInstance;
         private const string STRONG_NAME = "ACQAAASAAACUAAAABgIAAAAkAABSU0ExAAQAAAEAAQCHDkS9jasFrorweTqkwoIsZd/Pi6HXwBM2Ok62mre2eIOfK44nvGBVd6s2cs/MacmDl2qofEFbYeYil4LQb+WNtBYQNiRHJAooU3OXDckQKCdRA8TQaMkAbausSb2HieZWXNJtWJpIu6m1EJSVF6ZE40HFXgI2dL43FytfXX8Jpw==";
         private CultureInfo mCultureInfo;
 
@@ -33,7 +33,7 @@ namespace ZalriDor.MorphVOX.PluginInterface
         {
             // constructorArgs must match a public constructor or this throws. mCultureInfo governs
             // argument conversion.
-            object tempPluginObj = Activator.CreateInstanceFrom(filename, typeName, false, scheckFlags, null, constructorArgs, mCultureInfo, null).Unwrap();
+            object tempPluginObj = Activator.CreateInstanceFrom(filename, typeName, false, constructorFlags, null, constructorArgs, mCultureInfo, null).Unwrap();
             if (tempPluginObj != null)
             {
                 // The caller gets this wrapper, not the plugin object, and reaches the plugin by
