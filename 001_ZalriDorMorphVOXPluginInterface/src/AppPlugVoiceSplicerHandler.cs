@@ -35,7 +35,7 @@ namespace ZalriDor.MorphVOX.PluginInterface
             object[] args = { active };
             // InvokeMember wraps an exception thrown by the target in TargetInvocationException. A
             // method name the target lacks gives MissingMethodException.
-            object invokeReturn = m_reference.GetType().InvokeMember("SetActive",
+            m_reference.GetType().InvokeMember("SetActive",
                BindingFlags.InvokeMethod, null, m_reference, args);
         }
 
@@ -79,13 +79,13 @@ namespace ZalriDor.MorphVOX.PluginInterface
         public void LoadFile(int pluginID, string filename)
         {
             object[] args = { pluginID, filename };
-            object invokeReturn = m_reference.GetType().InvokeMember("LoadFile",
+            m_reference.GetType().InvokeMember("LoadFile",
                BindingFlags.InvokeMethod, null, m_reference, args);
         }
 
         public void CancelLoadFile()
         {
-            object invokeReturn = m_reference.GetType().InvokeMember("CancelLoadFile",
+            m_reference.GetType().InvokeMember("CancelLoadFile",
                BindingFlags.InvokeMethod, null, m_reference, new object[0]);
         }
 
@@ -114,7 +114,7 @@ namespace ZalriDor.MorphVOX.PluginInterface
 
         public void FlushAudioGraphSegments()
         {
-            object invokeReturn = m_reference.GetType().InvokeMember("FlushAudioGraphSegments",
+            m_reference.GetType().InvokeMember("FlushAudioGraphSegments",
                BindingFlags.InvokeMethod, null, m_reference, new object[0]);
         }
 
@@ -157,7 +157,7 @@ namespace ZalriDor.MorphVOX.PluginInterface
 
         public void PausePlaylist()
         {
-            object invokeReturn = m_reference.GetType().InvokeMember("PausePlaylist", BindingFlags.InvokeMethod, null, m_reference, new object[0]);
+            m_reference.GetType().InvokeMember("PausePlaylist", BindingFlags.InvokeMethod, null, m_reference, new object[0]);
         }
 
         public TimeSpan GetPlaylistPosition()
@@ -170,14 +170,14 @@ namespace ZalriDor.MorphVOX.PluginInterface
         public void ToggleRepeat(bool repeat)
         {
             object[] args = { repeat };
-            object invokeReturn = m_reference.GetType().InvokeMember("ToggleRepeat", BindingFlags.InvokeMethod, null, m_reference, args);
+            m_reference.GetType().InvokeMember("ToggleRepeat", BindingFlags.InvokeMethod, null, m_reference, args);
         }
 
         public void GetPostVolumeLevels(ref float left, ref float right)
         {
             // left and right receive whatever the target writes into the two array slots.
             object[] args = new object[2];
-            object invokeReturn = m_reference.GetType().InvokeMember("GetPostVolumeLevels", BindingFlags.InvokeMethod, null, m_reference, args);
+            m_reference.GetType().InvokeMember("GetPostVolumeLevels", BindingFlags.InvokeMethod, null, m_reference, args);
             left = (float)args[0];
             right = (float)args[1];
         }
@@ -185,14 +185,14 @@ namespace ZalriDor.MorphVOX.PluginInterface
         public void SetVolume(float volume)
         {
             object[] args = { volume };
-            object invokeReturn = m_reference.GetType().InvokeMember("SetVolume", BindingFlags.InvokeMethod, null, m_reference, args);
+            m_reference.GetType().InvokeMember("SetVolume", BindingFlags.InvokeMethod, null, m_reference, args);
         }
 
         public void RenderToFile(string destinationFile, string fileTypeStr, string fileSettings, TimeSpan start, TimeSpan end, float volume)
         {
             // Passed by position: three strings, then two TimeSpan values, then a float volume.
             object[] args = { destinationFile, fileTypeStr, fileSettings, start, end, volume };
-            object invokeReturn = m_reference.GetType().InvokeMember("RenderToFile", BindingFlags.InvokeMethod, null, m_reference, args);
+            m_reference.GetType().InvokeMember("RenderToFile", BindingFlags.InvokeMethod, null, m_reference, args);
         }
 
         public void CancelRenderToFile()

@@ -67,41 +67,41 @@ namespace ZalriDor.MorphVOX.PluginInterface
 		public void ShowUI(Form parent)
 		{
 			object[] args = { parent };
-			object invokeReturn = m_reference.GetType().InvokeMember("ShowUI",
+			m_reference.GetType().InvokeMember("ShowUI",
 				BindingFlags.InvokeMethod, null, m_reference, args);
 		}
 
 		public void UpdateStatus(int statusID, object statusValue)
 		{
 			object[] args = { statusID, statusValue };
-			object invokeReturn = m_reference.GetType().InvokeMember("UpdateStatus",
+			m_reference.GetType().InvokeMember("UpdateStatus",
 				BindingFlags.InvokeMethod, null, m_reference, args);
 		}
 
         public void InitNonUI(Guid uniqueID)
         {
             object[] args = { uniqueID };
-            object invokeReturn = m_reference.GetType().InvokeMember("InitNonUI",
+            m_reference.GetType().InvokeMember("InitNonUI",
                 BindingFlags.InvokeMethod, null, m_reference, args);
         }
 
         public void SaveXmlData(XmlDocument xmlDoc, XmlNode node)
         {
             object[] args = { xmlDoc, node };
-            object invokeReturn = m_reference.GetType().InvokeMember("SaveXmlData",
+            m_reference.GetType().InvokeMember("SaveXmlData",
                 BindingFlags.InvokeMethod, null, m_reference, args);
         }
 
         public void LoadXmlData(XmlNode topNode)
         {
             object[] args = { topNode };
-            object invokeReturn = m_reference.GetType().InvokeMember("LoadXmlData",
+            m_reference.GetType().InvokeMember("LoadXmlData",
                 BindingFlags.InvokeMethod, null, m_reference, args);
         }
 
 		public void CloseUI()
 		{
-			object invokeReturn = m_reference.GetType().InvokeMember("CloseUI",
+			m_reference.GetType().InvokeMember("CloseUI",
 				BindingFlags.InvokeMethod, null, m_reference, new object[0]);
 		}
 
